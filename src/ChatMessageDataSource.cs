@@ -1,0 +1,24 @@
+using System;
+using System.Collections.Generic;
+using AppKit;
+using CoreAnimation;
+
+namespace Tray_Mac
+{
+    public class ChatMessageDataSource : NSTableViewDataSource
+    {
+        /// <summary>
+        /// Shared with ChatMessageTableDelegate; a row index is the list index.
+        /// </summary>
+        public List<ChatMessage> Messages = new List<ChatMessage>();
+
+        public ChatMessageDataSource()
+        {
+        }
+
+        public override nint GetRowCount(NSTableView tableView)
+        {
+            return (nint)Messages.Count;
+        }
+    }
+}
