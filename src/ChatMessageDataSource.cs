@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using AppKit;
-using CoreAnimation;
 
 namespace Tray_Mac
 {

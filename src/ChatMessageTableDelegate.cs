@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using AppKit;
-using Contacts;
 using CoreGraphics;
 using Foundation;
 

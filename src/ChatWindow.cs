@@ -2,6 +2,7 @@ using System;
 
 using Foundation;
 using AppKit;
+using AlveNix.Cag.Core.Agent;
 
 namespace Tray_Mac
 {

@@ -3,7 +3,6 @@ using System;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using CoreGraphics;
-using CoreFoundation;
 using Foundation;
 using ImageIO;
 using MobileCoreServices;

@@ -1,0 +1,7 @@
+namespace AlveNix.Cag.Core.Agent
+{
+	public enum MessageMode
+	{
+		Chat
+	}
+}
