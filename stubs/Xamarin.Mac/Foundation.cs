@@ -1,6 +1,7 @@
 // Stand-in for Xamarin.Mac's Foundation on a machine without macOS: the members the project
 // calls. The main bundle is the program's folder and the user defaults live in memory.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -107,6 +108,8 @@ namespace Foundation
 	public class NSBundle : NSObject
 	{
 		static readonly Regex Entry = new Regex("^\\s*\"(.*)\"\\s*=\\s*\"(.*)\"\\s*;\\s*$");
+		// Each strings file is read once, as a bundle keeps its tables loaded.
+		static readonly ConcurrentDictionary<string, Dictionary<string, string>> Tables = new ConcurrentDictionary<string, Dictionary<string, string>>();
 
 		NSBundle(string path)
 		{
@@ -134,12 +137,12 @@ namespace Foundation
 			var folder = BundlePath.EndsWith(".lproj", StringComparison.Ordinal)
 				? BundlePath
 				: Path.Combine(BundlePath, CultureInfo.CurrentUICulture.TwoLetterISOLanguageName + ".lproj");
-			var file = Path.Combine(folder, (table ?? "Localizable") + ".strings");
-			var found = File.Exists(file)
-				? File.ReadLines(file).Select(line => Entry.Match(line)).FirstOrDefault(match => match.Success && match.Groups[1].Value == key)
-				: null;
-			if (found != null)
-				return found.Groups[2].Value;
+			var entries = Tables.GetOrAdd(Path.Combine(folder, (table ?? "Localizable") + ".strings"), file => File.Exists(file)
+				? File.ReadLines(file).Select(line => Entry.Match(line)).Where(match => match.Success)
+					.GroupBy(match => match.Groups[1].Value).ToDictionary(entry => entry.Key, entry => entry.First().Groups[2].Value)
+				: new Dictionary<string, string>());
+			if (entries.TryGetValue(key, out var found))
+				return found;
 			return string.IsNullOrEmpty(value) ? key : value;
 		}
 	}
