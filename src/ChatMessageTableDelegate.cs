@@ -28,6 +28,7 @@ namespace Tray_Mac
         /// The 1 by 1 bitmap only supplies a Graphics for measuring text in GetRowHeight.
         /// </summary>
         System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(new System.Drawing.Bitmap(1, 1));
+        System.Drawing.Font measureFont = new System.Drawing.Font("Arial", 13);
 
         public ChatMessageTableDelegate()
         {
@@ -48,7 +49,7 @@ namespace Tray_Mac
             ChatMessage item = DataSource.Messages[(int)row];
             string prefix = item.Delivered ? string.Empty : Localization.LocStr("chat.delivery.failed") + ": ";
             string message = prefix + item.Message;
-            nfloat height = (nfloat)(graphics.MeasureString(message, new System.Drawing.Font("Arial", 13), 445).Height + 18);
+            nfloat height = (nfloat)(graphics.MeasureString(message, measureFont, 445).Height + 18);
             return (System.nfloat)height;
         }
 

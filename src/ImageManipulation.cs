@@ -31,8 +31,9 @@ namespace Tray_Mac
                 return null;
 
             using (var MemoryStream = new System.IO.MemoryStream())
+            using (var bitmap = icon.ToBitmap())
             {
-                icon.ToBitmap().Save(MemoryStream, System.Drawing.Imaging.ImageFormat.Png);
+                bitmap.Save(MemoryStream, System.Drawing.Imaging.ImageFormat.Png);
                 // Rewind after writing, or NSImage.FromStream reads from the end and gets no data.
                 MemoryStream.Position = 0;
                 var image = NSImage.FromStream(MemoryStream);
@@ -53,8 +54,8 @@ namespace Tray_Mac
                 {
                     // Rescales to exactly width by height pixels without keeping the aspect ratio,
                     // 176 by 176 by default.
-                    Bitmap bitmap = new Bitmap(image, (int)width, (int)height);
-                    bitmap.Save(MemoryStream, System.Drawing.Imaging.ImageFormat.Png);
+                    using (Bitmap bitmap = new Bitmap(image, (int)width, (int)height))
+                        bitmap.Save(MemoryStream, System.Drawing.Imaging.ImageFormat.Png);
                     MemoryStream.Position = 0;
                     var nsImage = NSImage.FromStream(MemoryStream);
                     nsImage.Size = new CGSize(width, height);
@@ -93,8 +94,9 @@ namespace Tray_Mac
                         // A single JPEG (count 1) is written to path. Close must come after
                         // AddImage; it finalizes the file.
                         using (CGImageDestination destination = CGImageDestination.Create(consumer, UTType.JPEG, 1))
+                        using (CGImage clone = img.Clone())
                         {
-                            destination.AddImage(img.Clone(), (CGImageDestinationOptions)null);
+                            destination.AddImage(clone, (CGImageDestinationOptions)null);
                             destination.Close();
                         }
                     }                    
