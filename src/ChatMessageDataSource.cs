@@ -17,7 +17,7 @@ namespace Tray_Mac
 
         public override nint GetRowCount(NSTableView tableView)
         {
-            return (nint)Messages.Count;
+            return Messages.Count;
         }
     }
 }

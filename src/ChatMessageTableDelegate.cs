@@ -49,8 +49,7 @@ namespace Tray_Mac
             ChatMessage item = DataSource.Messages[(int)row];
             string prefix = item.Delivered ? string.Empty : Localization.LocStr("chat.delivery.failed") + ": ";
             string message = prefix + item.Message;
-            nfloat height = (nfloat)(graphics.MeasureString(message, measureFont, 445).Height + 18);
-            return (System.nfloat)height;
+            return graphics.MeasureString(message, measureFont, 445).Height + 18;
         }
 
         public override NSView GetViewForItem(NSTableView tableView, NSTableColumn tableColumn, nint row)

@@ -34,8 +34,8 @@ namespace Tray_Mac
             // The data source and the delegate share one Messages list. Rows added to it appear
             // only after ReloadData.
             DataSource = new ChatMessageDataSource();
-            tvMessages.DataSource = (INSTableViewDataSource)DataSource;
-            tvMessages.Delegate = (INSTableViewDelegate)new ChatMessageTableDelegate(DataSource);
+            tvMessages.DataSource = DataSource;
+            tvMessages.Delegate = new ChatMessageTableDelegate(DataSource);
             btnSendMessage.Title = Localization.LocStr("chat.send.button", "");
             txtMessage.PlaceholderString = Localization.LocStr("chat.message.box.placeholder");
 

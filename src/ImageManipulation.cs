@@ -68,7 +68,7 @@ namespace Tray_Mac
         {
             // Covers the main screen's frame only, so windows on other displays fall outside the
             // captured area.
-            CGRect rect = new CGRect((float)NSScreen.MainScreen.Frame.X, (float)NSScreen.MainScreen.Frame.Y, (float)NSScreen.MainScreen.Frame.Width, (float)NSScreen.MainScreen.Frame.Height);
+            CGRect rect = new CGRect(NSScreen.MainScreen.Frame.X, NSScreen.MainScreen.Frame.Y, NSScreen.MainScreen.Frame.Width, NSScreen.MainScreen.Frame.Height);
             // Window ID 0 with All includes every window inside the bounds.
             var cgImg = CGWindowListCreateImage(rect, CGWindowListOption.All, 0, CGWindowImageOption.Default);
             CGImage img = new CGImage(cgImg);
@@ -83,7 +83,7 @@ namespace Tray_Mac
         {
             using (new NSAutoreleasePool())
             {
-                CGRect rect = new CGRect((float)NSScreen.MainScreen.Frame.X, (float)NSScreen.MainScreen.Frame.Y, (float)NSScreen.MainScreen.Frame.Width, (float)NSScreen.MainScreen.Frame.Height);
+                CGRect rect = new CGRect(NSScreen.MainScreen.Frame.X, NSScreen.MainScreen.Frame.Y, NSScreen.MainScreen.Frame.Width, NSScreen.MainScreen.Frame.Height);
                 // Unlike TakeScreenshot, this captures only windows that are currently on screen.
                 var cgImg = CGWindowListCreateImage(rect, CGWindowListOption.OnScreenAboveWindow, 0, CGWindowImageOption.Default);
                 CGImage img = new CGImage(cgImg);
@@ -103,7 +103,6 @@ namespace Tray_Mac
                 }
                 img.Dispose();
                 CGImageRelease(cgImg);
-                rect = CGRect.Null;
             }
         }
     }

@@ -20,8 +20,6 @@ namespace CoreGraphics
 
 	public struct CGRect
 	{
-		public static readonly CGRect Null = new CGRect(float.PositiveInfinity, float.PositiveInfinity, 0, 0);
-
 		public CGRect(nfloat x, nfloat y, nfloat width, nfloat height)
 		{
 			X = x;
