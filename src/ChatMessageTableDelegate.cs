@@ -102,15 +102,15 @@ namespace Tray_Mac
                     stackView.SetHuggingPriority(1000.0f, NSLayoutConstraintOrientation.Horizontal);
                 } else {
                     view = new NSTextField();
-                    NSTextField textFieldTemp = view as NSTextField;
-                    textFieldTemp.Alignment = NSTextAlignment.Center;
-                    textFieldTemp.Identifier = CellIdentifier;
-                    textFieldTemp.BackgroundColor = NSColor.Clear;
-                    textFieldTemp.Bordered = false;
-                    textFieldTemp.Selectable = false;
-                    textFieldTemp.Editable = false;
-                    textFieldTemp.AllowsEditingTextAttributes = true;
-                    textFieldTemp.UsesSingleLineMode = false;
+                    NSTextField textFieldOwner = view as NSTextField;
+                    textFieldOwner.Alignment = NSTextAlignment.Center;
+                    textFieldOwner.Identifier = CellIdentifier;
+                    textFieldOwner.BackgroundColor = NSColor.Clear;
+                    textFieldOwner.Bordered = false;
+                    textFieldOwner.Selectable = false;
+                    textFieldOwner.Editable = false;
+                    textFieldOwner.AllowsEditingTextAttributes = true;
+                    textFieldOwner.UsesSingleLineMode = false;
                 }
             }
 
@@ -154,40 +154,40 @@ namespace Tray_Mac
             }
             else
             {
-                NSTextField textFieldTemp = view as NSTextField;
+                NSTextField textFieldOwner = view as NSTextField;
                 // A name shows only on the first of consecutive rows from the same person. For
                 // example, rows A, A, B show A on row 0 and B on row 2.
                 bool duplicateOther = row > 0 && DataSource.Messages[(int)row - 1].Other == message.Other;
                 bool duplicateMe = row > 0 && DataSource.Messages[(int)row - 1].Me == message.Me;
                 // Reset first, because a reused cell still holds the previous row's text and
                 // color.
-                textFieldTemp.StringValue = string.Empty;
-                textFieldTemp.BackgroundColor = NSColor.White;
+                textFieldOwner.StringValue = string.Empty;
+                textFieldOwner.BackgroundColor = NSColor.White;
                 switch (tableColumn.Title)
                 {
                     case "ColumnOther":
                         if (!duplicateOther)
                         {
-							textFieldTemp.StringValue = GetShortForm(message.Other);
+							textFieldOwner.StringValue = GetShortForm(message.Other);
                             if (!string.IsNullOrEmpty(message.Other))
                             {
-                                textFieldTemp.BackgroundColor = otherColor;
+                                textFieldOwner.BackgroundColor = otherColor;
                             }
                         }
                         break;
                     case "ColumnMe":
                         if (!duplicateMe)
                         {
-                            textFieldTemp.StringValue = GetShortForm(message.Me);
+                            textFieldOwner.StringValue = GetShortForm(message.Me);
                             if (!string.IsNullOrEmpty(message.Me))
                             {
-                                textFieldTemp.BackgroundColor = meColor;
+                                textFieldOwner.BackgroundColor = meColor;
                             }
                         }
                         break;
                 }
-                textFieldTemp.TextColor = foreColor;
-                textFieldTemp.SizeToFit();
+                textFieldOwner.TextColor = foreColor;
+                textFieldOwner.SizeToFit();
             }
 
             return view;

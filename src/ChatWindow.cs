@@ -42,7 +42,7 @@ namespace Tray_Mac
             // EditingEnded fires on Return and also when focus leaves the field, and both send.
             // Text is cleared after a send and empty text is ignored, so a later firing sends
             // nothing.
-            txtMessage.EditingEnded += HandleEventHandler;
+            txtMessage.EditingEnded += HandleEditingEnded;
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace Tray_Mac
             ProcessMessage(message);
         }
 
-        void HandleEventHandler(object sender, EventArgs e)
+        void HandleEditingEnded(object sender, EventArgs e)
         {
             ActionSendMessage(null);
         }

@@ -30,13 +30,13 @@ namespace Tray_Mac
             if (icon == null)
                 return null;
 
-            using (var MemoryStream = new System.IO.MemoryStream())
+            using (var memoryStream = new System.IO.MemoryStream())
             using (var bitmap = icon.ToBitmap())
             {
-                bitmap.Save(MemoryStream, System.Drawing.Imaging.ImageFormat.Png);
+                bitmap.Save(memoryStream, System.Drawing.Imaging.ImageFormat.Png);
                 // Rewind after writing, or NSImage.FromStream reads from the end and gets no data.
-                MemoryStream.Position = 0;
-                var image = NSImage.FromStream(MemoryStream);
+                memoryStream.Position = 0;
+                var image = NSImage.FromStream(memoryStream);
                 image.Size = new CGSize(width, height);
                 return image;
             }
@@ -50,14 +50,14 @@ namespace Tray_Mac
                 if (image == null)
                     return null;
 
-                using (var MemoryStream = new System.IO.MemoryStream())
+                using (var memoryStream = new System.IO.MemoryStream())
                 {
                     // Rescales to exactly width by height pixels without keeping the aspect ratio,
                     // 176 by 176 by default.
                     using (Bitmap bitmap = new Bitmap(image, (int)width, (int)height))
-                        bitmap.Save(MemoryStream, System.Drawing.Imaging.ImageFormat.Png);
-                    MemoryStream.Position = 0;
-                    var nsImage = NSImage.FromStream(MemoryStream);
+                        bitmap.Save(memoryStream, System.Drawing.Imaging.ImageFormat.Png);
+                    memoryStream.Position = 0;
+                    var nsImage = NSImage.FromStream(memoryStream);
                     nsImage.Size = new CGSize(width, height);
                     return nsImage;
                 }
